@@ -108,9 +108,7 @@ namespace QuaraNo.Cms.Testing.Selenium
             // Matches on a "formid" attribute, not the HTML id; the value is inserted unescaped,
             // so it must not contain a single quote.
             var xpath = "//form[@formid='" + formid + "']";
-            IWebElement form = WaitForElement(xpath);
-
-            return form;
+            return WaitForElement(xpath);
         }
         public virtual IWebElement WaitForElement(string elementSelector)
         {
