@@ -83,7 +83,7 @@ namespace QuaraNo.Cms.Testing.Selenium
             bool hasjquery = false;
 
             // Polls up to 50 times at 100 ms, giving jQuery about five seconds to load.
-            for (int a = 0; a < 50; a++)
+            for (int attempt = 0; attempt < 50; attempt++)
             {
                 if ((bool)jsdriver.ExecuteScript("return typeof jQuery != 'undefined'"))
                 {
